@@ -911,7 +911,6 @@ namespace StreamingAssistant.MainWindow
             // channelBindingSource
             // 
             this.channelBindingSource.DataSource = typeof (Capture.Channel);
-            this.channelBindingSource.Sort = "IsNew DESC";
             // 
             // MainForm
             // 

@@ -9,7 +9,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Forms;
 using System.Windows.Forms.VisualStyles;
-using Telvonex.LoggerRegistryConfig;
+using Axis.LoggerRegistryConfig;
 using StreamingAssistant.Capture;
 using StreamingAssistant.CheckForUpdate;
 using StreamingAssistant.DecoderInstallation;

@@ -6,7 +6,7 @@ using System.Collections.Generic;
 /// <summary>
 /// Defines operations for managing a set of capture devices.
 /// </summary>
-internal interface ICaptureDeviceService
+internal interface ICaptureDeviceService : IDisposable
 {
     /// <summary>
     /// Synchronizes with the registry and retrieves all available audio and video capture devices.

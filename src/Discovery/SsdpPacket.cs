@@ -1,0 +1,6 @@
+namespace StreamingAssistant.Discovery
+{
+    class SsdpPacket
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace StreamingAssistant.Network
+{
+    class DeviceView
+    {
+    }
+}
