@@ -95,10 +95,11 @@ namespace StreamingAssistant.Network
             while (enumerator.MoveNext())
             {
                 X509ChainElement current = enumerator.Current;
+                X509ChainStatus[] elementStatus = ElementStatus(current, chain);
 
-                for (int i = 0; i < current.ChainElementStatus.Length; i++)
+                for (int i = 0; i < elementStatus.Length; i++)
                 {
-                    X509ChainStatusFlags chainStatus = current.ChainElementStatus[i].Status;
+                    X509ChainStatusFlags chainStatus = elementStatus[i].Status;
 
                     if (allowUntrustedCertificates)
                     {
@@ -117,6 +118,15 @@ namespace StreamingAssistant.Network
         }
 
         /// <summary>
+        /// An element's own statuses. Mono's chain leaves them out (null), and then the chain's status
+        /// stands for the element.
+        /// </summary>
+        private static X509ChainStatus[] ElementStatus(X509ChainElement element, X509Chain chain)
+        {
+            return element.ChainElementStatus ?? chain.ChainStatus;
+        }
+
+        /// <summary>
         /// Log the information contained in the X509 Certificate Chain.
         /// </summary>
         private void LogX509Chain(X509Chain chain)
@@ -129,12 +139,13 @@ namespace StreamingAssistant.Network
             while (enumerator.MoveNext())
             {
                 X509ChainElement current = enumerator.Current;
+                X509ChainStatus[] elementStatus = ElementStatus(current, chain);
                 Log.Info("Element issuer name: {0}", current.Certificate.Issuer);
                 Log.Info("Element certificate valid until: {0}", current.Certificate.NotAfter);
                 // Verify() builds a new chain with the default policy, so it can report false for
                 // an element the callback accepted.
                 Log.Info("Element certificate is valid: {0}", current.Certificate.Verify());
-                Log.Info("Element error status length: {0}", current.ChainElementStatus.Length);
+                Log.Info("Element error status length: {0}", elementStatus.Length);
                 Log.Info("Element information: {0}", current.Information);
                 Log.Info("Number of element extensions: {0}", current.Certificate.Extensions.Count);
 
@@ -142,9 +153,9 @@ namespace StreamingAssistant.Network
                 // statuses.
                 if (chain.ChainStatus.Length >= 1)
                 {
-                    for (int i = 0; i < current.ChainElementStatus.Length; i++)
+                    for (int i = 0; i < elementStatus.Length; i++)
                     {
-                        Log.Info("{0} - {1}", current.ChainElementStatus[i].Status.ToString(), current.ChainElementStatus[i].StatusInformation);
+                        Log.Info("{0} - {1}", elementStatus[i].Status.ToString(), elementStatus[i].StatusInformation);
                     }
                 }
             }

@@ -62,12 +62,22 @@ namespace DirectShowLib.Host
             finally { Marshal.Release(unknown); }
         }
 
+        /// <summary>
+        /// The wrapped object when it has the interface. The wrapper itself is handed out: Mono asks it
+        /// for each interface it uses, and only a pointer of its own makes Mono create a real wrapper.
+        /// </summary>
         public static int QueryInterface(object obj, IntPtr iid, out IntPtr ppv)
         {
-            var unknown = Wrap(obj);
+            ppv = Wrap(obj);
             var guid = (Guid)Marshal.PtrToStructure(iid, typeof(Guid));
-            int hr = Marshal.QueryInterface(unknown, ref guid, out ppv);
-            Marshal.Release(unknown);
+            int hr = Marshal.QueryInterface(ppv, ref guid, out IntPtr itf);
+            if (hr == HResult.OK)
+            {
+                Marshal.Release(itf);
+                return hr;
+            }
+            Marshal.Release(ppv);
+            ppv = IntPtr.Zero;
             return hr;
         }
 
@@ -333,22 +343,16 @@ namespace DirectShowLib.Host
     [ComVisible(true)]
     public class FilterGraphStandIn : IGraphBuilderStandIn, IMediaControlStandIn, IVideoWindowStandIn, IBasicVideoStandIn
     {
-        private readonly List<object> filters = new List<object>();
         private Size? videoSize;
         private Label renderer;
 
-        public int AddFilter(IntPtr filter, string name)
-        {
-            filters.Add(Marshal.GetObjectForIUnknown(filter));
-            return HResult.OK;
-        }
+        public int AddFilter(IntPtr filter, string name) => HResult.OK;
 
         public int Render(IntPtr pin)
         {
             var rendered = Marshal.GetObjectForIUnknown(pin) as IRenderedPin;
             if (rendered is null) return unchecked((int)0x80040217); // VFW_E_CANNOT_CONNECT
             if (rendered.GetVideoSize(out int width, out int height) == HResult.OK) videoSize = new Size(width, height);
-            Marshal.ReleaseComObject(rendered);
             return HResult.OK;
         }
 
@@ -383,8 +387,7 @@ namespace DirectShowLib.Host
 
         public int Stop()
         {
-            foreach (var filter in filters) Marshal.ReleaseComObject(filter);
-            filters.Clear();
+            if (renderer is not null) renderer.Text = renderer.Text.Replace(" - running", "");
             return HResult.OK;
         }
     }
@@ -395,8 +398,8 @@ namespace DirectShowLib.Host
     {
         void SetObjects(object[] objects);
 
-        /// <summary>Shows the page as a modal dialog owned by the given window.</summary>
-        void Show(IWin32Window owner, string caption);
+        /// <summary>Shows the page as a modal dialog.</summary>
+        void Show(string caption);
     }
 
     /// <summary>The OLE property frame: shows each page of the objects in turn.</summary>
@@ -413,7 +416,7 @@ namespace DirectShowLib.Host
                     var clsid = (Guid)Marshal.PtrToStructure(pages + i * Marshal.SizeOf(typeof(Guid)), typeof(Guid));
                     var page = (IPropertyPage)Activation.CreateInstance(clsid);
                     page.SetObjects(targets);
-                    page.Show(owner == IntPtr.Zero ? null : Control.FromHandle(owner), caption);
+                    page.Show(caption);
                 }
                 return HResult.OK;
             }

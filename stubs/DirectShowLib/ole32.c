@@ -27,7 +27,9 @@ static uint32_t WrapperRelease(Unknown *self)
 {
     Wrapper *w = (Wrapper *)self;
     int refs = --w->refs;
-    if (refs == 0) { w->inner->vtbl->Release(w->inner); free(w); }
+    /* The wrapper's memory is kept: Mono finds wrappers by address, and a new wrapper at an old one's
+       address could meet a stale entry. */
+    if (refs == 0) w->inner->vtbl->Release(w->inner);
     return refs;
 }
 
