@@ -552,6 +552,7 @@ namespace StreamingAssistant.MainWindow
             this.channelDataGridView.RowsAdded += new DataGridViewRowsAddedEventHandler(this.ChannelDataGridView_RowsAdded);
             this.channelDataGridView.SelectionChanged += new System.EventHandler(this.ChannelDataGridView_SelectionChanged);
             this.channelDataGridView.KeyUp += new KeyEventHandler(this.ChannelDataGridView_KeyUp);
+            this.channelDataGridView.CellMouseUp += new DataGridViewCellMouseEventHandler(this.ChannelDataGridView_CellMouseUp);
             // 
             // ForceHttpsColumn
             // 

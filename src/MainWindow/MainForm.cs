@@ -849,6 +849,18 @@ namespace StreamingAssistant.MainWindow
             e.ContextMenuStrip = this.rowContextMenuStrip;
         }
 
+        private void ChannelDataGridView_CellMouseUp(object sender, DataGridViewCellMouseEventArgs e)
+        {
+            // Mono's DataGridView never raises RowContextMenuStripNeeded, so there a right click on a
+            // row asks for the row's menu itself.
+            if (Type.GetType("Mono.Runtime") != null && e.Button == MouseButtons.Right && e.RowIndex >= 0)
+            {
+                var args = new DataGridViewRowContextMenuStripNeededEventArgs(e.RowIndex);
+                this.ChannelDataGridView_RowContextMenuStripNeeded(sender, args);
+                args.ContextMenuStrip?.Show(Cursor.Position);
+            }
+        }
+
         private void ChannelDataGridView_KeyUp(object sender, KeyEventArgs e)
         {
             if (e.KeyCode == Keys.Delete)

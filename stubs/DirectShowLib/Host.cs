@@ -366,7 +366,7 @@ namespace DirectShowLib.Host
         public int put_Owner(IntPtr owner)
         {
             renderer = new Label { BackColor = Color.DimGray, ForeColor = Color.White, TextAlign = ContentAlignment.MiddleCenter,
-                Text = $"Video renderer stand-in {videoSize?.Width}x{videoSize?.Height}" };
+                Text = $"Video renderer stand-in {videoSize?.Width}x{videoSize?.Height}", Size = videoSize ?? Size.Empty };
             Control.FromHandle(owner).Controls.Add(renderer);
             return HResult.OK;
         }

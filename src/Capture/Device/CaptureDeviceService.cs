@@ -413,7 +413,7 @@ internal class CaptureDeviceService : ICaptureDeviceService, IDisposable
             if (this.captureDevices[id.InstanceId].Filter is ISpecifyPropertyPages properties)
             {
                 DsError.ThrowExceptionForHR(this.captureDevices[id.InstanceId].Filter.QueryFilterInfo(out FilterInfo filterInfo));
-                object[] captureFilter = new object[] { this.captureDevices[id.InstanceId].Filter };
+                object[] captureFilter = new IBaseFilter[] { this.captureDevices[id.InstanceId].Filter };
                 // The page GUID array is CoTaskMem-allocated by the filter and freed after the
                 // frame closes.
                 properties.GetPages(out DsCAUUID caGuid);
