@@ -5,7 +5,6 @@
 // renderer, and the OLE property frame. Every COM object handed out is a real runtime-callable wrapper,
 // made through the native shim in ole32.c.
 using System;
-using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
 using System.Linq;
@@ -19,8 +18,7 @@ namespace DirectShowLib.Host
     public static class HResult
     {
         public const int OK = 0, False = 1, NotImplemented = unchecked((int)0x80004001), Fail = unchecked((int)0x80004005),
-            ClassNotRegistered = unchecked((int)0x80040154), FileNotFound = unchecked((int)0x80070002),
-            NoInterface = unchecked((int)0x80004002);
+            ClassNotRegistered = unchecked((int)0x80040154), FileNotFound = unchecked((int)0x80070002);
     }
 
     /// <summary>Class activation: CoCreateInstance of the shim comes here.</summary>
@@ -242,14 +240,12 @@ namespace DirectShowLib.Host
             return key?.GetValue(name);
         }
 
-        public int Read(string name, out IntPtr value)
+        public int Read(string name, out IntPtr value, IntPtr errorLog)
         {
             var stored = Get(name);
             value = stored is null ? IntPtr.Zero : Marshal.GetIUnknownForObject(stored);
             return stored is null ? HResult.FileNotFound : HResult.OK;
         }
-
-        public int Read(string name, out IntPtr value, IntPtr errorLog) => Read(name, out value);
 
         public int Write(string name, IntPtr value)
         {
