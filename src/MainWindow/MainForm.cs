@@ -504,8 +504,8 @@ namespace StreamingAssistant.MainWindow
         private void ProgramUpdateNotificationBar_OnAction(object sender, ActionEventArgs e)
         {
             var programUpdateNotificationBar = (NotificationBar) sender;
-            // Opens the download link stored with this bar through the shell.
-            System.Diagnostics.Process.Start(e.UserState.ToString());
+            // Hands the download link stored with this bar to the desktop's URL opener (Mono's shell opens none).
+            System.Diagnostics.Process.Start("xdg-open", e.UserState.ToString());
             this.notificationContainer.HideNotificationBar(programUpdateNotificationBar);
         }
 
