@@ -104,21 +104,24 @@ namespace StreamingAssistant.Tests
                     ((CheckBox)page.Controls["ForceHttps"]).Checked = true;
                     ((Button)page.AcceptButton).PerformClick();
                 }));
-                service.ShowPropertySheet(channel, IntPtr.Zero);
+                var size = System.Drawing.Size.Empty;
+                Ui.Run(() =>
+                {
+                    service.ShowPropertySheet(channel, IntPtr.Zero);
+
+                    var timer = new System.Windows.Forms.Timer { Interval = 200 };
+                    timer.Tick += (sender, e) => OnOpenForm("Video Preview", preview =>
+                    {
+                        timer.Stop();
+                        size = preview.ClientSize;
+                        preview.Close();
+                    });
+                    timer.Start();
+                    service.ShowVideoPreview(channel);
+                });
                 await answer;
                 service.RefreshProperties(channel);
                 Assert.True(channel.ForceHttps);
-
-                var size = System.Drawing.Size.Empty;
-                var timer = new System.Windows.Forms.Timer { Interval = 200 };
-                timer.Tick += (sender, e) => OnOpenForm("Video Preview", preview =>
-                {
-                    timer.Stop();
-                    size = preview.ClientSize;
-                    preview.Close();
-                });
-                timer.Start();
-                service.ShowVideoPreview(channel);
                 Assert.Equal(new System.Drawing.Size(640, 480), size);
             }
             finally
@@ -152,30 +155,33 @@ namespace StreamingAssistant.Tests
             var second = ChannelTests.Create(service, "10.77.0.19", "root", "pass", "Second");
             try
             {
-                using var form = new MainForm();
-                form.Show();
-                var grid = StartTests.Controls(form).OfType<DataGridView>().Single();
-                var channels = grid.Rows.Cast<DataGridViewRow>().Select(row => (Channel)row.DataBoundItem).ToList();
-                for (int i = 0; i < 100 && channels.Any(channel => channel.Status.State != SyncState.Complete); i++)
+                Ui.Run(() =>
                 {
-                    Application.DoEvents();
-                    Thread.Sleep(50);
-                }
-                Assert.Single(channels, channel => channel.DriverSupport);
+                    using var form = new MainForm();
+                    form.Show();
+                    var grid = StartTests.Controls(form).OfType<DataGridView>().Single();
+                    var channels = grid.Rows.Cast<DataGridViewRow>().Select(row => (Channel)row.DataBoundItem).ToList();
+                    for (int i = 0; i < 100 && channels.Any(channel => channel.Status.State != SyncState.Complete); i++)
+                    {
+                        Application.DoEvents();
+                        Thread.Sleep(50);
+                    }
+                    Assert.Single(channels, channel => channel.DriverSupport);
 
-                grid.CurrentCell = grid[1, 1];
-                var setDefault = (ToolStripMenuItem)typeof(MainForm).GetField("setDefaultToolStripMenuItem",
-                    System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(form);
-                setDefault.PerformClick();
-                Assert.Equal(new[] { false, true }, channels.Select(channel => channel.DriverSupport));
+                    grid.CurrentCell = grid[1, 1];
+                    var setDefault = (ToolStripMenuItem)typeof(MainForm).GetField("setDefaultToolStripMenuItem",
+                        System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(form);
+                    setDefault.PerformClick();
+                    Assert.Equal(new[] { false, true }, channels.Select(channel => channel.DriverSupport));
 
-                Assert.Equal(Properties.Resources.EmptyNameError, Rename(grid, " "));
-                Assert.Equal(string.Format(Properties.Resources.DuplicateNameError, channels[0].ChannelName),
-                    Rename(grid, channels[0].ChannelName));
-                Assert.Equal("", Rename(grid, "  New name "));
-                using var key = Registry.ClassesRoot.OpenSubKey($@"CLSID\{FilterCategory.VideoInputDevice.ToString("B").ToUpperInvariant()}\Instance\{channels[1].CaptureDeviceId.InstanceId}");
-                Assert.Equal("New name", key.GetValue("FriendlyName"));
-                form.Close();
+                    Assert.Equal(Properties.Resources.EmptyNameError, Rename(grid, " "));
+                    Assert.Equal(string.Format(Properties.Resources.DuplicateNameError, channels[0].ChannelName),
+                        Rename(grid, channels[0].ChannelName));
+                    Assert.Equal("", Rename(grid, "  New name "));
+                    using var key = DeviceKey(FilterCategory.VideoInputDevice, channels[1]);
+                    Assert.Equal("New name", key.GetValue("FriendlyName"));
+                    form.Close();
+                });
             }
             finally
             {

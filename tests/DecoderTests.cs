@@ -26,43 +26,49 @@ namespace StreamingAssistant.Tests
         [Fact]
         public void TheDecodersTheChannelsNeedAreInstalledFromTheVendorSite()
         {
-            using var vendor = StandIn.Vendor();
-            using var dialog = new DecoderInstallationDialog();
-            Assert.True(dialog.IsAllAvailableDecodersInstalled);
-            dialog.EnableAddH264DecoderInstallation();
-            dialog.EnableAacDecoderCabInstallation();
-            Assert.Equal(new[] { "Available", "Unavailable", "Available" }, States(dialog));
-            Assert.False(dialog.IsAllAvailableDecodersInstalled);
+            Ui.Run(() =>
+            {
+                using var vendor = StandIn.Vendor();
+                using var dialog = new DecoderInstallationDialog();
+                Assert.True(dialog.IsAllAvailableDecodersInstalled);
+                dialog.EnableAddH264DecoderInstallation();
+                dialog.EnableAacDecoderCabInstallation();
+                Assert.Equal(new[] { "Available", "Unavailable", "Available" }, States(dialog));
+                Assert.False(dialog.IsAllAvailableDecodersInstalled);
 
-            Install(dialog);
-            Assert.Equal(new[] { "Installed", "Unavailable", "Installed" }, States(dialog));
-            Assert.True(dialog.IsAllAvailableDecodersInstalled);
+                Install(dialog);
+                Assert.Equal(new[] { "Installed", "Unavailable", "Installed" }, States(dialog));
+                Assert.True(dialog.IsAllAvailableDecodersInstalled);
 
-            // At the next start the cabs found in the decoder folder count as installed.
-            using var next = new DecoderInstallationDialog();
-            next.EnableAddH264DecoderInstallation();
-            next.EnableMpeg4DecoderInstallation();
-            Assert.Equal(new[] { "Installed", "Available", "Unavailable" }, States(next));
+                // At the next start the cabs found in the decoder folder count as installed.
+                using var next = new DecoderInstallationDialog();
+                next.EnableAddH264DecoderInstallation();
+                next.EnableMpeg4DecoderInstallation();
+                Assert.Equal(new[] { "Installed", "Available", "Unavailable" }, States(next));
+            });
         }
 
         [Fact]
         public void AFailedDownloadLeavesThatPackageInErrorUntilInstalledAgain()
         {
-            using var dialog = new DecoderInstallationDialog();
-            dialog.EnableAddH264DecoderInstallation();
-            dialog.EnableAacDecoderCabInstallation();
-            using (StandIn.Vendor("--cabs h264"))
+            Ui.Run(() =>
             {
-                Install(dialog);
-            }
-            Assert.Equal(new[] { "Installed", "Unavailable", "Error" }, States(dialog));
-            Assert.False(dialog.IsAllAvailableDecodersInstalled);
+                using var dialog = new DecoderInstallationDialog();
+                dialog.EnableAddH264DecoderInstallation();
+                dialog.EnableAacDecoderCabInstallation();
+                using (StandIn.Vendor("--cabs h264"))
+                {
+                    Install(dialog);
+                }
+                Assert.Equal(new[] { "Installed", "Unavailable", "Error" }, States(dialog));
+                Assert.False(dialog.IsAllAvailableDecodersInstalled);
 
-            using (StandIn.Vendor())
-            {
-                Install(dialog);
-            }
-            Assert.Equal(new[] { "Installed", "Unavailable", "Installed" }, States(dialog));
+                using (StandIn.Vendor())
+                {
+                    Install(dialog);
+                }
+                Assert.Equal(new[] { "Installed", "Unavailable", "Installed" }, States(dialog));
+            });
         }
 
         private static string[] States(Form dialog) =>

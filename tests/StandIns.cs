@@ -2,7 +2,9 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Net.Sockets;
+using System.Runtime.ExceptionServices;
 using System.Threading;
+using System.Windows.Forms;
 
 namespace StreamingAssistant.Tests
 {
@@ -56,6 +58,43 @@ namespace StreamingAssistant.Tests
             // The script execs mono, so the process is the stand-in itself.
             if (!process.HasExited) process.Kill();
             process.WaitForExit();
+        }
+    }
+
+    /// <summary>
+    /// Runs test code that uses windows on one thread with a message loop: Mono posts the
+    /// continuations of every window to the thread that made its first synchronization context.
+    /// </summary>
+    internal static class Ui
+    {
+        private static readonly Control Invoker = Start();
+
+        private static Control Start()
+        {
+            Control invoker = null;
+            using var ready = new ManualResetEventSlim();
+            var thread = new Thread(() =>
+            {
+                SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
+                invoker = new Control();
+                invoker.CreateControl();
+                ready.Set();
+                Application.Run();
+            }) { IsBackground = true };
+            thread.Start();
+            ready.Wait();
+            return invoker;
+        }
+
+        public static void Run(Action action)
+        {
+            Exception error = null;
+            Invoker.Invoke((Action)(() =>
+            {
+                try { action(); }
+                catch (Exception e) { error = e; }
+            }));
+            if (error is not null) ExceptionDispatchInfo.Capture(error).Throw();
         }
     }
 }

@@ -42,17 +42,20 @@ namespace StreamingAssistant.Tests
         public void MainWindowOpensWithTheProductNameAndClosesWithNothingPending()
         {
             RegisterCaptureFilter(typeof(StartTests).Assembly.Location);
-            using var form = new MainForm();
-            form.Show();
-            Application.DoEvents();
+            Ui.Run(() =>
+            {
+                using var form = new MainForm();
+                form.Show();
+                Application.DoEvents();
 
-            Assert.Equal("TELVONEX Streaming Assistant", form.Text);
-            var grid = Controls(form).OfType<DataGridView>().Single();
-            Assert.Equal(0, grid.Rows.Count);
+                Assert.Equal("TELVONEX Streaming Assistant", form.Text);
+                var grid = Controls(form).OfType<DataGridView>().Single();
+                Assert.Equal(0, grid.Rows.Count);
 
-            form.Close();
-            Application.DoEvents();
-            Assert.False(form.Visible);
+                form.Close();
+                Application.DoEvents();
+                Assert.False(form.Visible);
+            });
         }
 
         [Fact]

@@ -48,10 +48,14 @@ namespace StreamingAssistant.Tests
 
         private static bool ShowsUpdateBar()
         {
-            using var form = new MainForm();
-            form.Show();
-            var shown = StartTests.Controls(form).OfType<Label>().Any(label => label.Text == Resources.ProgramUpdateNotificationDescription);
-            form.Close();
+            var shown = false;
+            Ui.Run(() =>
+            {
+                using var form = new MainForm();
+                form.Show();
+                shown = StartTests.Controls(form).OfType<Label>().Any(label => label.Text == Resources.ProgramUpdateNotificationDescription);
+                form.Close();
+            });
             return shown;
         }
     }

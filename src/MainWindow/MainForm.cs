@@ -504,8 +504,12 @@ namespace StreamingAssistant.MainWindow
         private void ProgramUpdateNotificationBar_OnAction(object sender, ActionEventArgs e)
         {
             var programUpdateNotificationBar = (NotificationBar) sender;
-            // Hands the download link stored with this bar to the desktop's URL opener (Mono's shell opens none).
-            System.Diagnostics.Process.Start("xdg-open", e.UserState.ToString());
+            // Opens the download link stored with this bar through the shell. Mono's shell opens no
+            // URL, so there the link goes to the desktop's URL opener.
+            if (Type.GetType("Mono.Runtime") != null)
+                System.Diagnostics.Process.Start("xdg-open", e.UserState.ToString());
+            else
+                System.Diagnostics.Process.Start(e.UserState.ToString());
             this.notificationContainer.HideNotificationBar(programUpdateNotificationBar);
         }
 

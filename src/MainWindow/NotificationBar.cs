@@ -24,7 +24,7 @@ namespace StreamingAssistant.MainWindow
             this.Controls.Add(new Label { Text = description, Dock = DockStyle.Fill, TextAlign = ContentAlignment.MiddleLeft });
             if (!string.IsNullOrEmpty(actionText))
             {
-                var link = new LinkLabel { Text = actionText, Dock = DockStyle.Right, AutoSize = true, TextAlign = ContentAlignment.MiddleRight };
+                var link = new LinkLabel { Text = actionText, Dock = DockStyle.Right, AutoSize = true, Padding = new Padding(0, 4, 0, 0) };
                 link.LinkClicked += (sender, e) => OnAction?.Invoke(this, new ActionEventArgs(this.userState));
                 this.Controls.Add(link);
             }
