@@ -30,14 +30,17 @@ namespace StreamingAssistant.Tests
         {
             StandIn.RegisterCaptureFilter();
             using var camera = StandIn.Camera("10.77.0.40", "--model P1400 --serial ACCC00000040 --ports 2 --views 1 --user root:pass");
-            using var dialog = Connect("10.77.0.40", "root", "pass");
-
-            var sources = Find<ListBox>(dialog, "sourceListBox");
-            Assert.Equal("P1400, serial number ACCC00000040", Find<Label>(dialog, "resultLabel").Text);
-            Assert.Equal(new[] { "1", "2", "View 1" }, sources.Items.Cast<DeviceView>().Select(source => source.Name));
-            sources.SelectedIndex = 2;
-            Find<Button>(dialog, "okButton").PerformClick();
-            var mediaSource = dialog.MediaSource;
+            MediaSource mediaSource = null;
+            Ui.Run(() =>
+            {
+                using var dialog = Connect("10.77.0.40", "root", "pass");
+                var sources = Find<ListBox>(dialog, "sourceListBox");
+                Assert.Equal("P1400, serial number ACCC00000040", Find<Label>(dialog, "resultLabel").Text);
+                Assert.Equal(new[] { "1", "2", "View 1" }, sources.Items.Cast<DeviceView>().Select(source => source.Name));
+                sources.SelectedIndex = 2;
+                Find<Button>(dialog, "okButton").PerformClick();
+                mediaSource = dialog.MediaSource;
+            });
             Assert.Equal(("P1400", "3"), (mediaSource.Name, mediaSource.VideoPort));
 
             var service = new ChannelService();
@@ -45,10 +48,7 @@ namespace StreamingAssistant.Tests
             var channel = service.CreateChannel(mediaSource, mediaSource.Name);
             try
             {
-                // The dialog installed WinForms' synchronization context: pumped here as the program's window does.
-                var sync = service.SynchronizeAsync(channel);
-                while (!sync.IsCompleted) Application.DoEvents();
-                Assert.Equal(SyncResult.Updated, await sync);
+                Assert.Equal(SyncResult.Updated, await service.SynchronizeAsync(channel));
                 Assert.NotNull(channel.Thumbnail);
                 var listed = new ChannelService().GetChannels().Single(c => c.CaptureDeviceId.InstanceId == channel.CaptureDeviceId.InstanceId);
                 Assert.Equal(("P1400", "P1400", "ACCC00000040", "3", "root"), (listed.ChannelName, listed.Model, listed.SerialNumber, listed.VideoPortName, listed.UserName));
@@ -64,15 +64,20 @@ namespace StreamingAssistant.Tests
         {
             StandIn.RegisterCaptureFilter();
             using var camera = StandIn.Camera("10.77.0.41", "--ports 0 --audio aac");
-            using var dialog = Connect("10.77.0.41", "", "");
-            Assert.False(Find<ListBox>(dialog, "sourceListBox").Visible);
-            Find<Button>(dialog, "okButton").PerformClick();
-            var device = dialog.MediaSource.Device;
-            Assert.Equal((0, 1, 0, "1"), (device.NumVideoSources, device.NumAudioSources, device.NumViews, dialog.MediaSource.VideoPort));
+            MediaSource mediaSource = null;
+            Ui.Run(() =>
+            {
+                using var dialog = Connect("10.77.0.41", "", "");
+                Assert.False(Find<ListBox>(dialog, "sourceListBox").Visible);
+                Find<Button>(dialog, "okButton").PerformClick();
+                mediaSource = dialog.MediaSource;
+            });
+            var device = mediaSource.Device;
+            Assert.Equal((0, 1, 0, "1"), (device.NumVideoSources, device.NumAudioSources, device.NumViews, mediaSource.VideoPort));
 
             var service = new ChannelService();
             service.GetChannels();
-            var channel = service.CreateChannel(dialog.MediaSource, "Audio only");
+            var channel = service.CreateChannel(mediaSource, "Audio only");
             try
             {
                 Assert.Equal(AudioState.Enabled, channel.Audio);
@@ -105,13 +110,16 @@ namespace StreamingAssistant.Tests
         public void RefusedAndSilentDevicesAreShownAsErrors()
         {
             using var camera = StandIn.Camera("10.77.0.43", "--user root:pass");
-            using var dialog = Connect("10.77.0.43", "root", "wrong");
-            Assert.Contains("(401)", Find<Label>(dialog, "resultLabel").Text);
-            Assert.False(Find<Button>(dialog, "okButton").Enabled);
+            Ui.Run(() =>
+            {
+                using var dialog = Connect("10.77.0.43", "root", "wrong");
+                Assert.Contains("(401)", Find<Label>(dialog, "resultLabel").Text);
+                Assert.False(Find<Button>(dialog, "okButton").Enabled);
 
-            Find<TextBox>(dialog, "hostTextBox").Text = " ";
-            Find<Button>(dialog, "connectButton").PerformClick();
-            Assert.Equal("Enter the host name or IP address of the device.", Find<Label>(dialog, "resultLabel").Text);
+                Find<TextBox>(dialog, "hostTextBox").Text = " ";
+                Find<Button>(dialog, "connectButton").PerformClick();
+                Assert.Equal("Enter the host name or IP address of the device.", Find<Label>(dialog, "resultLabel").Text);
+            });
 
             var silent = new Device("10.77.0.59", "", "", 80, 443, "root", "pass");
             var error = Assert.Throws<WebException>(() => new DeviceService().RequestDeviceInfo(silent));
