@@ -88,46 +88,52 @@ namespace StreamingAssistant.Tests
         public void SearchDialogOffersThePortsAndViewsNotOnTheIgnoreList()
         {
             using var camera = StandIn.Camera("10.77.0.63", "--serial ACCC00000063 --ports 2 --views 1 --alive-interval 600");
-            using var dialog = new MediaSourceSearchDialog();
-            int raised = 0;
-            dialog.OnNewChannels += (sender, e) => raised++;
-            dialog.AddToIgnoreList(new VideoPort("ACCC00000063", "1"), "", "");
-            dialog.AddDevice(new Device("10.77.0.63", "ACCC00000063", "M1000", 80, 443, "", ""));
-            Assert.Equal(new[] { "2", "3" }, Offered(dialog));
-            Assert.Equal(1, raised);
+            Ui.Run(() =>
+            {
+                using var dialog = new MediaSourceSearchDialog();
+                int raised = 0;
+                dialog.OnNewChannels += (sender, e) => raised++;
+                dialog.AddToIgnoreList(new VideoPort("ACCC00000063", "1"), "", "");
+                dialog.AddDevice(new Device("10.77.0.63", "ACCC00000063", "M1000", 80, 443, "", ""));
+                Assert.Equal(new[] { "2", "3" }, Offered(dialog));
+                Assert.Equal(1, raised);
 
-            dialog.AddToIgnoreList(new VideoPort("ACCC00000063", "2"), "", "");
-            dialog.AddToIgnoreList(new VideoPort("ACCC00000063", "3"), "", "");
-            Assert.True(dialog.IsEmpty);
-            dialog.RemoveFromIgnoreList(new VideoPort("ACCC00000063", "1"));
-            Assert.Equal(new[] { "1" }, Offered(dialog));
+                dialog.AddToIgnoreList(new VideoPort("ACCC00000063", "2"), "", "");
+                dialog.AddToIgnoreList(new VideoPort("ACCC00000063", "3"), "", "");
+                Assert.True(dialog.IsEmpty);
+                dialog.RemoveFromIgnoreList(new VideoPort("ACCC00000063", "1"));
+                Assert.Equal(new[] { "1" }, Offered(dialog));
+            });
         }
 
         [Fact]
         public void ADeviceThatRefusesIsListedOnceItsPasswordIsKnown()
         {
             using var camera = StandIn.Camera("10.77.0.64", "--serial ACCC00000064 --ports 2 --user root:pass --alive-interval 600");
-            using var dialog = new MediaSourceSearchDialog();
-            var device = new Device("10.77.0.64", "ACCC00000064", "M1000", 80, 443, "", "");
-            dialog.AddDevice(device);
-            Assert.False(dialog.IsEmpty);
-            Assert.Empty(Offered(dialog));
+            Ui.Run(() =>
+            {
+                using var dialog = new MediaSourceSearchDialog();
+                var device = new Device("10.77.0.64", "ACCC00000064", "M1000", 80, 443, "", "");
+                dialog.AddDevice(device);
+                Assert.False(dialog.IsEmpty);
+                Assert.Empty(Offered(dialog));
 
-            // The credentials of a channel on the device are used.
-            dialog.AddToIgnoreList(new VideoPort("ACCC00000064", "1"), "root", "pass");
-            dialog.AddDevice(device);
-            Assert.Equal(new[] { "2" }, Offered(dialog));
+                // The credentials of a channel on the device are used.
+                dialog.AddToIgnoreList(new VideoPort("ACCC00000064", "1"), "root", "pass");
+                dialog.AddDevice(device);
+                Assert.Equal(new[] { "2" }, Offered(dialog));
 
-            // Or those the user types in for the refusing device.
-            using var other = new MediaSourceSearchDialog();
-            other.AddDevice(device);
-            other.Show();
-            var controls = StartTests.Controls(other).ToList();
-            controls.OfType<DataGridView>().Single().Rows[0].Selected = true;
-            controls.OfType<TextBox>().First().Text = "root";
-            controls.OfType<TextBox>().Last().Text = "pass";
-            controls.OfType<Button>().Single(button => button.Text == "Log in").PerformClick();
-            Assert.Equal(new[] { "1", "2" }, Offered(other));
+                // Or those the user types in for the refusing device.
+                using var other = new MediaSourceSearchDialog();
+                other.AddDevice(device);
+                other.Show();
+                var controls = StartTests.Controls(other).ToList();
+                controls.OfType<DataGridView>().Single().Rows[0].Selected = true;
+                controls.OfType<TextBox>().First().Text = "root";
+                controls.OfType<TextBox>().Last().Text = "pass";
+                controls.OfType<Button>().Single(button => button.Text == "Log in").PerformClick();
+                Assert.Equal(new[] { "1", "2" }, Offered(other));
+            });
         }
     }
 }
