@@ -413,6 +413,7 @@ internal class CaptureDeviceService : ICaptureDeviceService, IDisposable
             if (this.captureDevices[id.InstanceId].Filter is ISpecifyPropertyPages properties)
             {
                 DsError.ThrowExceptionForHR(this.captureDevices[id.InstanceId].Filter.QueryFilterInfo(out FilterInfo filterInfo));
+                // An array of an interface type: Mono cannot pass an object[] as IUnknown pointers.
                 object[] captureFilter = new IBaseFilter[] { this.captureDevices[id.InstanceId].Filter };
                 // The page GUID array is CoTaskMem-allocated by the filter and freed after the
                 // frame closes.
