@@ -225,8 +225,10 @@ namespace Hosts
             return string.Concat(p.Select(l => "root." + l).Where(l => prefixes.Count == 0 || prefixes.Any(l.StartsWith)).Select(l => l + "\n"));
         }
 
+        // libgdiplus draws text through pango, which corrupts memory when two threads draw at once.
         byte[] Snapshot(int n)
         {
+            lock (colours)
             using (var bmp = new Bitmap(640, 480))
             using (var g = Graphics.FromImage(bmp))
             using (var font = new Font(FontFamily.GenericSansSerif, 28))
