@@ -161,7 +161,8 @@ namespace StreamingAssistant.Tests
                     form.Show();
                     var grid = StartTests.Controls(form).OfType<DataGridView>().Single();
                     var channels = grid.Rows.Cast<DataGridViewRow>().Select(row => (Channel)row.DataBoundItem).ToList();
-                    for (int i = 0; i < 100 && channels.Any(channel => channel.Status.State != SyncState.Complete); i++)
+                    // Up to 20 s: a run was seen where every request of this process waited 8 s.
+                    for (int i = 0; i < 400 && channels.Any(channel => channel.Status.State != SyncState.Complete); i++)
                     {
                         Application.DoEvents();
                         Thread.Sleep(50);

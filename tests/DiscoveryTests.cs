@@ -1,10 +1,14 @@
 using System.Linq;
 using System.Net;
+using System.Reflection;
 using System.Text;
 using System.Threading;
 using System.Windows.Forms;
+using StreamingAssistant.Capture;
 using StreamingAssistant.Discovery;
+using StreamingAssistant.MainWindow;
 using StreamingAssistant.Network;
+using StreamingAssistant.Properties;
 using StreamingAssistant.SearchChannel;
 using Xunit;
 
@@ -18,34 +22,70 @@ namespace StreamingAssistant.Tests
             new SsdpParser().ParseAnnouncement(Encoding.ASCII.GetBytes(text.Replace("\n", "\r\n")), Camera, Local);
 
         [Fact]
-        public void CamerasOnTheLanAreFoundWithTheirDescription()
+        public void CamerasFoundWhileTheProgramStartsAreOfferedOnItsBarAndAdded()
         {
+            StandIn.RegisterCaptureFilter();
             using var camera = StandIn.Camera("10.77.0.60", "--model P1460 --serial ACCC00000060 --http-port 8060 --alive-interval 600", 8060);
-            var discovery = new DiscoveryService();
-            DiscoveredDevice found = null;
-            var foundEvent = new ManualResetEvent(false);
-            discovery.OnNewDevice += device =>
-            {
-                if (device.SerialNumber == "ACCC00000060") { found = device; foundEvent.Set(); }
-            };
             try
             {
-                discovery.StartNewDiscovery();
-                Assert.True(foundEvent.WaitOne(10000));
-                Assert.Equal(("P1460", "10.77.0.60:8060"), (found.ModelName, found.Address.ToString()));
-                Assert.Same(found, discovery.FindDevice("ACCC00000060"));
+                Ui.Run(() =>
+                {
+                    // Made and shown as Program does; a slow start, as with many channels, lets the camera
+                    // answer while the window loads.
+                    using var form = new MainForm();
+                    form.Load += (sender, e) => Thread.Sleep(2000);
+                    form.Show();
+                    NotificationBar bar = null;
+                    for (int i = 0; i < 400 && bar is null; i++)
+                    {
+                        Application.DoEvents();
+                        Thread.Sleep(50);
+                        bar = StartTests.Controls(form).OfType<NotificationBar>().SingleOrDefault(
+                            shown => StartTests.Controls(shown).Any(label => label.Text == Resources.NewDevicesNotificationDescription));
+                    }
+                    // Made on the UI thread: only there is the bar drawn and its link clicked.
+                    Assert.False(bar.InvokeRequired);
 
-                // A camera that is gone is forgotten by the next search.
-                camera.Dispose();
-                discovery.Refresh();
-                Thread.Sleep(1000);
-                Assert.Null(discovery.FindDevice("ACCC00000060"));
+                    var discovery = (IDiscoveryService)Field(form, "discoveryService");
+                    var found = discovery.FindDevice("ACCC00000060");
+                    Assert.Equal(("P1460", "10.77.0.60:8060"), (found.ModelName, found.Address.ToString()));
+
+                    // The bar's link opens the search dialog; the camera's port, ticked, becomes a channel.
+                    var dialog = (MediaSourceSearchDialog)Field(form, "mediaSourceSearchDialog");
+                    dialog.Shown += (sender, e) =>
+                    {
+                        foreach (DataGridViewRow row in StartTests.Controls(dialog).OfType<DataGridView>().Single().Rows) row.Cells[0].Value = true;
+                        ((Button)dialog.AcceptButton).PerformClick();
+                    };
+                    var link = StartTests.Controls(bar).OfType<LinkLabel>().Single();
+                    typeof(LinkLabel).GetMethod("OnLinkClicked", BindingFlags.NonPublic | BindingFlags.Instance)
+                        .Invoke(link, new object[] { new LinkLabelLinkClickedEventArgs(link.Links[0]) });
+                    var added = StartTests.Controls(form).OfType<DataGridView>().Single().Rows.Cast<DataGridViewRow>()
+                        .Select(row => (Channel)row.DataBoundItem).Single(channel => channel.Host == "10.77.0.60");
+                    for (int i = 0; i < 400 && added.Status.State != SyncState.Complete; i++)
+                    {
+                        Application.DoEvents();
+                        Thread.Sleep(50);
+                    }
+                    Assert.Equal(SyncResult.Updated, added.Status.Result);
+
+                    // A camera that is gone is forgotten by the next search.
+                    camera.Dispose();
+                    discovery.Refresh();
+                    Thread.Sleep(1000);
+                    Assert.Null(discovery.FindDevice("ACCC00000060"));
+                    form.Close();
+                });
             }
             finally
             {
-                discovery.Close();
+                var service = new ChannelService();
+                foreach (var channel in service.GetChannels()) service.RemoveChannel(channel);
             }
         }
+
+        private static object Field(MainForm form, string name) =>
+            typeof(MainForm).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
 
         [Fact]
         public void OnlySearchAnswersAndAliveNotifiesWithALocationAreAnnouncements()

@@ -102,6 +102,13 @@ namespace StreamingAssistant.MainWindow
 
             // Subscribed before discovery starts so no device found early is missed.
             this.discoveryService.OnNewDevice += this.DiscoveryService_OnNewDevice;
+        }
+
+        protected override void OnShown(EventArgs e)
+        {
+            base.OnShown(e);
+            // Discovery starts once the window has loaded: until then Mono's InvokeRequired answers
+            // false on every thread, so a device found earlier would be handled off the UI thread.
             this.discoveryService.StartNewDiscovery();
         }
 
