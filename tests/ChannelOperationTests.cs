@@ -161,17 +161,11 @@ namespace StreamingAssistant.Tests
                     form.Show();
                     var grid = StartTests.Controls(form).OfType<DataGridView>().Single();
                     var channels = grid.Rows.Cast<DataGridViewRow>().Select(row => (Channel)row.DataBoundItem).ToList();
-                    // Up to 20 s: a run was seen where every request of this process waited 8 s.
-                    for (int i = 0; i < 400 && channels.Any(channel => channel.Status.State != SyncState.Complete); i++)
-                    {
-                        Application.DoEvents();
-                        Thread.Sleep(50);
-                    }
+                    Ui.WaitFor(() => channels.All(channel => channel.Status.State == SyncState.Complete));
                     Assert.Single(channels, channel => channel.DriverSupport);
 
                     grid.CurrentCell = grid[1, 1];
-                    var setDefault = (ToolStripMenuItem)typeof(MainForm).GetField("setDefaultToolStripMenuItem",
-                        System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(form);
+                    var setDefault = (ToolStripMenuItem)StartTests.Field(form, "setDefaultToolStripMenuItem");
                     setDefault.PerformClick();
                     Assert.Equal(new[] { false, true }, channels.Select(channel => channel.DriverSupport));
 

@@ -36,22 +36,17 @@ namespace StreamingAssistant.Tests
                     form.Load += (sender, e) => Thread.Sleep(2000);
                     form.Show();
                     NotificationBar bar = null;
-                    for (int i = 0; i < 400 && bar is null; i++)
-                    {
-                        Application.DoEvents();
-                        Thread.Sleep(50);
-                        bar = StartTests.Controls(form).OfType<NotificationBar>().SingleOrDefault(
-                            shown => StartTests.Controls(shown).Any(label => label.Text == Resources.NewDevicesNotificationDescription));
-                    }
+                    Ui.WaitFor(() => (bar = StartTests.Controls(form).OfType<NotificationBar>().SingleOrDefault(
+                        shown => StartTests.Controls(shown).Any(label => label.Text == Resources.NewDevicesNotificationDescription))) is not null);
                     // Made on the UI thread: only there is the bar drawn and its link clicked.
                     Assert.False(bar.InvokeRequired);
 
-                    var discovery = (IDiscoveryService)Field(form, "discoveryService");
+                    var discovery = (IDiscoveryService)StartTests.Field(form, "discoveryService");
                     var found = discovery.FindDevice("ACCC00000060");
                     Assert.Equal(("P1460", "10.77.0.60:8060"), (found.ModelName, found.Address.ToString()));
 
                     // The bar's link opens the search dialog; the camera's port, ticked, becomes a channel.
-                    var dialog = (MediaSourceSearchDialog)Field(form, "mediaSourceSearchDialog");
+                    var dialog = (MediaSourceSearchDialog)StartTests.Field(form, "mediaSourceSearchDialog");
                     dialog.Shown += (sender, e) =>
                     {
                         foreach (DataGridViewRow row in StartTests.Controls(dialog).OfType<DataGridView>().Single().Rows) row.Cells[0].Value = true;
@@ -62,11 +57,7 @@ namespace StreamingAssistant.Tests
                         .Invoke(link, new object[] { new LinkLabelLinkClickedEventArgs(link.Links[0]) });
                     var added = StartTests.Controls(form).OfType<DataGridView>().Single().Rows.Cast<DataGridViewRow>()
                         .Select(row => (Channel)row.DataBoundItem).Single(channel => channel.Host == "10.77.0.60");
-                    for (int i = 0; i < 400 && added.Status.State != SyncState.Complete; i++)
-                    {
-                        Application.DoEvents();
-                        Thread.Sleep(50);
-                    }
+                    Ui.WaitFor(() => added.Status.State == SyncState.Complete);
                     Assert.Equal(SyncResult.Updated, added.Status.Result);
 
                     // A camera that is gone is forgotten by the next search.
@@ -83,9 +74,6 @@ namespace StreamingAssistant.Tests
                 foreach (var channel in service.GetChannels()) service.RemoveChannel(channel);
             }
         }
-
-        private static object Field(MainForm form, string name) =>
-            typeof(MainForm).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
 
         [Fact]
         public void OnlySearchAnswersAndAliveNotifiesWithALocationAreAnnouncements()

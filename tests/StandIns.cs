@@ -96,5 +96,18 @@ namespace StreamingAssistant.Tests
             }));
             if (error is not null) ExceptionDispatchInfo.Capture(error).Throw();
         }
+
+        /// <summary>
+        /// Lets this thread's windows run until the condition holds, for up to 20 s: a run was seen
+        /// where every request of the process waited 8 s.
+        /// </summary>
+        public static void WaitFor(Func<bool> condition)
+        {
+            for (int i = 0; i < 400 && !condition(); i++)
+            {
+                Application.DoEvents();
+                Thread.Sleep(50);
+            }
+        }
     }
 }

@@ -77,5 +77,11 @@ namespace StreamingAssistant.Tests
         {
             return parent.Controls.Cast<Control>().SelectMany(child => new[] { child }.Concat(Controls(child)));
         }
+
+        /// <summary>A private field of the window, such as a menu item that only its row menu shows.</summary>
+        internal static object Field(MainForm form, string name)
+        {
+            return typeof(MainForm).GetField(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(form);
+        }
     }
 }
