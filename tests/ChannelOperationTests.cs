@@ -187,6 +187,53 @@ namespace StreamingAssistant.Tests
             }
         }
 
+        [Fact]
+        public async Task MainWindowClosesAfterANewChannelsSyncFaulted()
+        {
+            StandIn.RegisterCaptureFilter();
+            using var camera = StandIn.Camera("10.77.0.65", "--user root:pass");
+            Channel channel = null;
+            var answer = Task.CompletedTask;
+            try
+            {
+                Ui.Run(() =>
+                {
+                    using var form = new MainForm();
+                    form.Show();
+                    // Added as the Add dialog adds it; the wrong password keeps it not installed.
+                    channel = ChannelTests.Create((ChannelService)StartTests.Field(form, "channelService"), "10.77.0.65", "root", "wrong", "Faulted");
+                    var index = (int)typeof(MainForm).GetMethod("AddChannelToList", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(form, new object[] { channel });
+                    var grid = StartTests.Controls(form).OfType<DataGridView>().Single();
+                    grid.CurrentCell = grid[1, index];
+                    Ui.WaitFor(() => channel.Status.State == SyncState.Complete);
+                    Assert.Equal(SyncResult.AuthenticationFailure, channel.Status.Result);
+
+                    // A host the sync cannot make an address of, typed on the property page, makes
+                    // the next sync fault.
+                    answer = Task.Run(() => OnOpenForm("Faulted Properties", page =>
+                    {
+                        page.Controls["Host"].Text = "10.77.0. 65";
+                        ((CheckBox)page.Controls["ForceHttps"]).Checked = true;
+                        ((Button)page.AcceptButton).PerformClick();
+                    }));
+                    ((ToolStripMenuItem)StartTests.Field(form, "propertiesToolStripMenuItem")).PerformClick();
+                    Ui.WaitFor(() => answer.IsCompleted && channel.Status.State == SyncState.Complete);
+                    Assert.Equal(SyncResult.Error, channel.Status.Result);
+
+                    form.Close();
+                    Application.DoEvents();
+                    Assert.False(form.Visible);
+                });
+            }
+            finally
+            {
+                await answer;
+                var service = new ChannelService();
+                service.GetChannels();
+                if (channel is not null) service.RemoveChannel(channel);
+            }
+        }
+
         /// <summary>Types a name into the current row's name cell; the row's error text tells the outcome.</summary>
         private static string Rename(DataGridView grid, string name)
         {

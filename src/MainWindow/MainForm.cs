@@ -239,6 +239,8 @@ namespace StreamingAssistant.MainWindow
                 {
                     channel.Status = new ChannelStatus(SyncResult.Error);
                     Log.Warn("Failed to synchronize channel.", antecendent.Exception.InnerException);
+                    this.RefreshChannel(channel);
+                    this.UpdateContextMenu();
                 }
                 else
                 {
@@ -286,7 +288,11 @@ namespace StreamingAssistant.MainWindow
             // can wait for them.
             if (!channel.IsInstalled)
             {
-                this.installationTaskList.Add(task);
+                // Locked because the closing dialog copies the list on another thread.
+                lock (this.installationTaskList)
+                {
+                    this.installationTaskList.Add(task);
+                }
             }
 
             this.UpdateStatusbar();
@@ -773,9 +779,20 @@ namespace StreamingAssistant.MainWindow
         private void MainForm_FormClosing(object sender, FormClosingEventArgs e)
         {
             var pendingOperations = this.installationTaskList.ToArray();
+            bool finished;
 
-            // Lets check if we already done everything that we need to prior of waiting.
-            if (!Task.WaitAll(pendingOperations, 100))
+            // Lets check if we already done everything that we need to prior of waiting. WaitAll
+            // throws once every task has ended if one of them faulted; Synchronize logged the fault.
+            try
+            {
+                finished = Task.WaitAll(pendingOperations, 100);
+            }
+            catch (AggregateException)
+            {
+                finished = true;
+            }
+
+            if (!finished)
             {
                 e.Cancel = true;
                 Log.Info("Waiting for pending operations...");
@@ -785,7 +802,11 @@ namespace StreamingAssistant.MainWindow
                 // have added tasks since the first copy.
                 var dialog = new PendingOperationDialog(Task.Factory.StartNew(() =>
                 {
-                    var pOperations = this.installationTaskList.ToArray();
+                    Task<SyncResult>[] pOperations;
+                    lock (this.installationTaskList)
+                    {
+                        pOperations = this.installationTaskList.ToArray();
+                    }
                     Task.WaitAll(pOperations, 120000);
                 }));
 
@@ -918,8 +939,8 @@ namespace StreamingAssistant.MainWindow
                 // Drawing happens on a copy so the shared resource image is not changed. The 16x16
                 // mark sits in the bottom-right corner: at (16,16) on a 32x32 icon.
                 var checkedIcon = (Image) icon.Clone();
-                var graphicsObject = Graphics.FromImage(checkedIcon);
-                var tenantImage = Resources.DefaultCheck;
+                using var graphicsObject = Graphics.FromImage(checkedIcon);
+                using var tenantImage = Resources.DefaultCheck;
                 var checkRect = new Rectangle(checkedIcon.Width - 16, checkedIcon.Height - 16, 16, 16);
                 graphicsObject.DrawImage(tenantImage, checkRect);
                 return checkedIcon;
@@ -1068,7 +1089,7 @@ namespace StreamingAssistant.MainWindow
         {
             // Checks online at most every 14 days. Otherwise only the cached version and link are
             // used.
-            if ((DateTime.Now - Settings.Default.LastCheckForUpdate).TotalDays > 14)
+            if ((DateTime.UtcNow - Settings.Default.LastCheckForUpdate).TotalDays > 14)
             {
                 ICheckForUpdateService checkForUpdateService = new CheckForUpdateService();
                 // A never-set setting holds the default DateTime, whose Ticks are 0, which marks
