@@ -535,9 +535,9 @@ namespace StreamingAssistant.Capture
         {
             try
             {
-                var client = new WebClient() { Credentials = credentials };
-                var stream = new MemoryStream(client.DownloadData(uri));
-                var image = new Bitmap(stream);
+                using var client = new WebClient() { Credentials = credentials };
+                using var stream = new MemoryStream(client.DownloadData(uri));
+                using var image = new Bitmap(stream);
 
                 // The image is scaled to a fixed 160x120 size no matter what its aspect ratio is.
                 // The abort callback never asks to abort.

@@ -135,7 +135,11 @@ internal class CaptureDeviceService : ICaptureDeviceService, IDisposable
                 captureDevice.Load(moniker);
                 // Must follow Load, because it reads the property bag that Load bound.
                 this.SetDevicePathProperty(captureDevice);
-                // Overwrites any entry with the same instance id without releasing it.
+                // An entry with the same instance id is released before it is overwritten.
+                if (this.captureDevices.TryGetValue(captureDevice.InstanceId, out var oldCaptureDevice))
+                {
+                    oldCaptureDevice.Dispose();
+                }
                 this.captureDevices[captureDevice.InstanceId] = captureDevice;
             }
             finally
@@ -160,7 +164,7 @@ internal class CaptureDeviceService : ICaptureDeviceService, IDisposable
             try
             {
                 DsError.ThrowExceptionForHR(filterMapper2.UnregisterFilter(this.filterCategory, this.captureDevices[id.InstanceId].InstanceId, axisRtpCaptureFilterGuid));
-                // The removed CapDevice is not disposed here.
+                this.captureDevices[id.InstanceId].Dispose();
                 this.captureDevices.Remove(id.InstanceId);
             }
             finally
@@ -281,9 +285,16 @@ internal class CaptureDeviceService : ICaptureDeviceService, IDisposable
                 }
             }
 
-            // The previous CapDevice is replaced without being disposed. The entry object changes,
-            // so later callers lock a different object than the one held here.
+            // The entry object changes, so later callers lock a different object than the one held
+            // here. The moniker now belongs to the new CapDevice, so only the previous filter and
+            // property bag are released.
+            var oldCaptureDevice = this.captureDevices[id.InstanceId];
             this.captureDevices[id.InstanceId] = newCaptureDevice!;
+            if (oldCaptureDevice.Filter is not null)
+            {
+                Marshal.ReleaseComObject(oldCaptureDevice.Filter);
+            }
+            Marshal.ReleaseComObject(oldCaptureDevice.PropertyBag);
         }
     }
 
@@ -471,6 +482,15 @@ internal class CaptureDeviceService : ICaptureDeviceService, IDisposable
                 }
             }
 
+            // The matched moniker now belongs to captureDevice; the other devices are released.
+            foreach (var device in devices)
+            {
+                if (device.Mon != captureDevice.Moniker)
+                {
+                    device.Dispose();
+                }
+            }
+
             if (captureDevice.Filter is not null)
             {
                 var axisFilter = captureDevice.Filter as Private.IAxPropertySet;
@@ -489,13 +509,13 @@ internal class CaptureDeviceService : ICaptureDeviceService, IDisposable
         }
     }
 
-    /// <summary>Aborts any sync operation of all capture devices and clears the device list.</summary>
+    /// <summary>Aborts any sync operation of all capture devices, releases them and clears the device list.</summary>
     public void Dispose()
     {
-        // Dispose aborts every device but does not dispose the CapDevice objects.
         foreach (var id in this.captureDevices.Keys)
         {
             this.Abort(new CaptureDeviceId(id));
+            this.captureDevices[id].Dispose();
         }
         this.captureDevices.Clear();
     }
