@@ -8,7 +8,7 @@ namespace StreamingAssistant.Discovery {
         /// The interface address records which local adapter received the packet, so replies can go
         /// back out the same network.
         /// </summary>
-        SsdpPacket ParseAnnouncement(byte[] udpPacket, IPAddress senderAdress, IPAddress interfaceAddress);
+        SsdpPacket ParseAnnouncement(byte[] udpPacket, IPAddress senderAddress, IPAddress interfaceAddress);
 
         /// <summary>
         /// Builds a device from the description XML fetched after an announcement.

@@ -13,7 +13,7 @@ namespace StreamingAssistant.Discovery
         /// Returns null for anything but an M-SEARCH answer or an ssdp:alive NOTIFY with a LOCATION,
         /// such as other hosts' M-SEARCH requests and ssdp:byebye.
         /// </summary>
-        public SsdpPacket ParseAnnouncement(byte[] udpPacket, IPAddress senderAdress, IPAddress interfaceAddress)
+        public SsdpPacket ParseAnnouncement(byte[] udpPacket, IPAddress senderAddress, IPAddress interfaceAddress)
         {
             var lines = Encoding.ASCII.GetString(udpPacket).Split(new[] { "\r\n", "\n" }, StringSplitOptions.None);
 
@@ -35,7 +35,7 @@ namespace StreamingAssistant.Discovery
             if ((isAnswer || isAlive) && headers.TryGetValue("LOCATION", out var location) &&
                 Uri.TryCreate(location, UriKind.Absolute, out var locationUri))
             {
-                return new SsdpPacket(locationUri, senderAdress, interfaceAddress);
+                return new SsdpPacket(locationUri, senderAddress, interfaceAddress);
             }
             return null;
         }

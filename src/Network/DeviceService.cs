@@ -13,7 +13,7 @@ namespace StreamingAssistant.Network
         private const string DigestAuthenticationType = "DIGEST";
         private const string BasicAuthenticationType = "BASIC";
 
-        public Device UpdateCredentails(Device device, string userName, string password)
+        public Device UpdateCredentials(Device device, string userName, string password)
         {
             return new Device(device.Host, device.SerialNumber, device.Model, device.HttpPort, device.HttpsPort, userName, password,
                 device.NumVideoSources, device.NumAudioSources, device.NumViews, device.SecurityOptions);

@@ -21,7 +21,7 @@ namespace StreamingAssistant.Network
     
     interface IDeviceService
     {
-        Device UpdateCredentails(Device device, string userName, string password);
+        Device UpdateCredentials(Device device, string userName, string password);
         
         Device UpdateSecurityOptions(Device device, SecurityFlags securityOptions);
 

@@ -96,7 +96,7 @@ namespace StreamingAssistant.SearchChannel
                         .Select(item => item.Value).FirstOrDefault();
                 if (credentials != null)
                 {
-                    device = this.deviceService.UpdateCredentails(device, credentials.UserName, credentials.Password);
+                    device = this.deviceService.UpdateCredentials(device, credentials.UserName, credentials.Password);
                 }
             }
 
@@ -235,7 +235,7 @@ namespace StreamingAssistant.SearchChannel
 
             var tag = this.grid.SelectedRows[0].Tag;
             var device = tag is Source source ? source.Device : ((FoundDevice)tag).Device;
-            this.Ask(this.deviceService.UpdateCredentails(device, this.userNameBox.Text, this.passwordBox.Text));
+            this.Ask(this.deviceService.UpdateCredentials(device, this.userNameBox.Text, this.passwordBox.Text));
             this.FillRows();
             if (this.devices.TryGetValue(device.SerialNumber, out var found) && found.Refused)
             {
