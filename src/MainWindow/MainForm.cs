@@ -20,7 +20,6 @@ using StreamingAssistant.Properties;
 using StreamingAssistant.SearchChannel;
 using StreamingAssistant.Service;
 using StreamingAssistant.Util;
-using DeviceProperty = StreamingAssistant.Network.Device;
 
 
 namespace StreamingAssistant.MainWindow
@@ -198,7 +197,7 @@ namespace StreamingAssistant.MainWindow
                     {
                         if (channel.Thumbnail != null)
                         {
-                            this.pictureBox.Image = (Image)channel.Thumbnail;
+                            this.pictureBox.Image = channel.Thumbnail;
                             this.pictureBox.SizeMode = PictureBoxSizeMode.StretchImage;
                         }
                         else if (channel.Model == "P8221")
@@ -233,24 +232,24 @@ namespace StreamingAssistant.MainWindow
             // Runs on the UI thread because of the scheduler passed below, so it can touch the
             // grid and the status bar directly. The status is replaced in every branch, so a later
             // call to Synchronize is accepted again.
-            task.ContinueWith(antecendent =>
+            task.ContinueWith(antecedent =>
             {
-                if (antecendent.IsFaulted)
+                if (antecedent.IsFaulted)
                 {
                     channel.Status = new ChannelStatus(SyncResult.Error);
-                    Log.Warn("Failed to synchronize channel.", antecendent.Exception.InnerException);
+                    Log.Warn("Failed to synchronize channel.", antecedent.Exception.InnerException);
                     this.RefreshChannel(channel);
                     this.UpdateContextMenu();
                 }
                 else
                 {
-                    channel.Status = new ChannelStatus(antecendent.Result);
+                    channel.Status = new ChannelStatus(antecedent.Result);
 
-                    if (antecendent.Result == SyncResult.OK)
+                    if (antecedent.Result == SyncResult.OK)
                     {
                         channel.IsInstalled = true;
                     }
-                    else if (antecendent.Result == SyncResult.Updated)
+                    else if (antecedent.Result == SyncResult.Updated)
                     {
                         channel.IsInstalled = true;
 
@@ -259,7 +258,7 @@ namespace StreamingAssistant.MainWindow
                             streamingService.RestartService();
                         }
                     } 
-                    else if (antecendent.Result == SyncResult.Inaccessible)
+                    else if (antecedent.Result == SyncResult.Inaccessible)
                     {
                         DiscoveredDevice foundDevice = discoveryService.FindDevice(channel.SerialNumber);
                         if (foundDevice != null)
@@ -418,7 +417,7 @@ namespace StreamingAssistant.MainWindow
                     }
                 }
 
-                var foundDevice = new DeviceProperty(discoveredDevice.Address.Address.ToString(),
+                var foundDevice = new Device(discoveredDevice.Address.Address.ToString(),
                     discoveredDevice.SerialNumber, model, discoveredDevice.Address.Port, port, userName, password);
                 this.mediaSourceSearchDialog.AddDevice(foundDevice);
             }
@@ -940,9 +939,9 @@ namespace StreamingAssistant.MainWindow
                 // mark sits in the bottom-right corner: at (16,16) on a 32x32 icon.
                 var checkedIcon = (Image) icon.Clone();
                 using var graphicsObject = Graphics.FromImage(checkedIcon);
-                using var tenantImage = Resources.DefaultCheck;
+                using var checkImage = Resources.DefaultCheck;
                 var checkRect = new Rectangle(checkedIcon.Width - 16, checkedIcon.Height - 16, 16, 16);
-                graphicsObject.DrawImage(tenantImage, checkRect);
+                graphicsObject.DrawImage(checkImage, checkRect);
                 return checkedIcon;
             }
 
@@ -980,7 +979,7 @@ namespace StreamingAssistant.MainWindow
             // Without a 64-bit restriction, the first default channel in list order is kept and
             // any later ones are cleared. With A and B both marked, B is cleared and the service
             // restarts.
-            var resetButton = false;
+            var restartService = false;
             var hasDefault = false;
 
             // Remove multiple default channels if present
@@ -991,7 +990,7 @@ namespace StreamingAssistant.MainWindow
                     if (hasDefault)
                     {
                         this.channelService.SetDriverSupport(otherChannel, false);
-                        resetButton = true;
+                        restartService = true;
                     }
                     else
                     {
@@ -1003,7 +1002,7 @@ namespace StreamingAssistant.MainWindow
             // Last resort set first eligible channel as channel default
             if (!hasDefault)
             {
-                resetButton = true; 
+                restartService = true; 
                 foreach (Channel channelItem in this.channelBindingSource)
                 {
                     if (IsEligibleAsDefaultChannel(channelItem))
@@ -1014,7 +1013,7 @@ namespace StreamingAssistant.MainWindow
                 }
             }
 
-            if (resetButton)
+            if (restartService)
             {
                 this.streamingService.RestartService();
                 this.channelBindingSource.ResetBindings(false);
@@ -1097,20 +1096,20 @@ namespace StreamingAssistant.MainWindow
                 var firstTimeCheck = Settings.Default.LastCheckForUpdate.Ticks == 0;
 
                 // The continuation runs on the UI thread so it can add the notification bar.
-                checkForUpdateService.RequestLatestVersionAsync(aboutBox.AssemblyVersion, firstTimeCheck).ContinueWith(antecendent =>
+                checkForUpdateService.RequestLatestVersionAsync(aboutBox.AssemblyVersion, firstTimeCheck).ContinueWith(antecedent =>
                 {
-                    if (antecendent.IsFaulted)
+                    if (antecedent.IsFaulted)
                     {
-                        Log.Warn("Failed to check for program update.", antecendent.Exception.InnerException);
+                        Log.Warn("Failed to check for program update.", antecedent.Exception.InnerException);
                     }
                     else
                     {
                         Settings.Default.LastCheckForUpdate = DateTime.UtcNow;
-                        Settings.Default.LatestVersion = antecendent.Result.Version.ToString();
-                        Settings.Default.DownloadLink = antecendent.Result.Link;
+                        Settings.Default.LatestVersion = antecedent.Result.Version.ToString();
+                        Settings.Default.DownloadLink = antecedent.Result.Link;
                         Settings.Default.Save();
 
-                        var latestVersionParsed = antecendent.Result.Version;
+                        var latestVersionParsed = antecedent.Result.Version;
                         if (latestVersionParsed > aboutBox.AssemblyVersion)
                         {
                             this.ShowUpdateNotification(Settings.Default.DownloadLink);
