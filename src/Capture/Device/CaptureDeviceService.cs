@@ -16,9 +16,6 @@ using DirectShowLib;
 /// </summary>
 internal class CaptureDeviceService : ICaptureDeviceService, IDisposable
 {
-    /// <summary>
-    /// The same class id appears as a string in IsAxisCaptureChannel; both must change together.
-    /// </summary>
     private readonly static Guid axisRtpCaptureFilterGuid = new Guid("d9bf4085-e5a6-4320-a626-5318cb7d57d0");
     private readonly Guid filterCategory;
     private Dictionary<string, Private.CapDevice> captureDevices;
@@ -118,17 +115,17 @@ internal class CaptureDeviceService : ICaptureDeviceService, IDisposable
             var filterMapper2 = (Private.IFilterMapper2)new FilterMapper2();
             try
             {
-                var axisFilter = this.CreateFilterInfo();
+                var filterInfo = this.CreateFilterInfo();
                 int hr = filterMapper2.RegisterFilter(
                     axisRtpCaptureFilterGuid,
                     name,
                     ref moniker,
                     this.filterCategory,
                     instanceId,
-                    ref axisFilter);
+                    ref filterInfo);
                 // Freed before the HRESULT check so the unmanaged pin data is released even when
                 // registration fails.
-                this.FreeFilterInfo(axisFilter);
+                this.FreeFilterInfo(filterInfo);
                 DsError.ThrowExceptionForHR(hr);
 
                 captureDevice = new Private.CapDevice();
@@ -272,17 +269,13 @@ internal class CaptureDeviceService : ICaptureDeviceService, IDisposable
             {
                 task.Wait();
             }
-            catch (AggregateException ae)
+            catch (AggregateException)
             {
                 // If the task failed inside the CapDevice constructor, newCaptureDevice can still
                 // be null here.
                 newCaptureDevice!.Dispose();
-                // Rethrows the AggregateException itself on its first inner exception; the old
-                // entry stays in place.
-                foreach (var innerException in ae.InnerExceptions)
-                {
-                    throw;
-                }
+                // Rethrows the AggregateException; the old entry stays in place.
+                throw;
             }
 
             // The entry object changes, so later callers lock a different object than the one held
@@ -541,7 +534,7 @@ internal class CaptureDeviceService : ICaptureDeviceService, IDisposable
 
             string clsid = (string)value!;
             // An ordinal comparison, so the stored text must match this case exactly.
-            if (clsid != "{D9BF4085-E5A6-4320-A626-5318CB7D57D0}")
+            if (clsid != axisRtpCaptureFilterGuid.ToString("B").ToUpperInvariant())
             {
                 return false;
             }
@@ -578,16 +571,16 @@ internal class CaptureDeviceService : ICaptureDeviceService, IDisposable
         bool isAudio = this.filterCategory == FilterCategory.AudioInputDevice;
         Guid guidMajorType = isAudio ? MediaType.Audio : MediaType.Video;
         IntPtr pGuidMajorType = Marshal.AllocHGlobal(Marshal.SizeOf(guidMajorType));
-        Marshal.StructureToPtr(guidMajorType, pGuidMajorType!, false);
+        Marshal.StructureToPtr(guidMajorType, pGuidMajorType, false);
 
         IntPtr pGuidMinorType = Marshal.AllocHGlobal(Marshal.SizeOf(Guid.Empty));
-        Marshal.StructureToPtr(Guid.Empty, pGuidMinorType!, false);
+        Marshal.StructureToPtr(Guid.Empty, pGuidMinorType, false);
 
         var regPinType = new Private.RegPinTypes();
         regPinType.MajorType = pGuidMajorType;
         regPinType.MinorType = pGuidMinorType;
-        IntPtr p1 = Marshal.AllocHGlobal(Marshal.SizeOf(regPinType));
-        Marshal.StructureToPtr(regPinType, p1!, false);
+        IntPtr pRegPinType = Marshal.AllocHGlobal(Marshal.SizeOf(regPinType));
+        Marshal.StructureToPtr(regPinType, pRegPinType, false);
 
         var regFilterPins = new Private.RegFilterPins();
         regFilterPins.Name = isAudio ? "Audio" : "Video";
@@ -599,14 +592,12 @@ internal class CaptureDeviceService : ICaptureDeviceService, IDisposable
         regFilterPins.Many = true;
         regFilterPins.ConnectsToFilter = IntPtr.Zero;
         regFilterPins.ConnectsToPin = string.Empty;
-        regFilterPins.MediaType = p1;
+        regFilterPins.MediaType = pRegPinType;
         // Exactly one media type with a null-GUID minor type, which matches any subtype of the
         // major type.
         regFilterPins.MediaTypeCount = 1;
-        // The result is discarded.
-        Marshal.SizeOf(regFilterPins);
-        IntPtr p2 = Marshal.AllocHGlobal(Marshal.SizeOf(regFilterPins));
-        Marshal.StructureToPtr(regFilterPins, p2!, false);
+        IntPtr pRegFilterPins = Marshal.AllocHGlobal(Marshal.SizeOf(regFilterPins));
+        Marshal.StructureToPtr(regFilterPins, pRegFilterPins, false);
 
         var info = new Private.RegFilter2();
         info.Version = 1;
@@ -614,7 +605,7 @@ internal class CaptureDeviceService : ICaptureDeviceService, IDisposable
         // category.
         info.Merit = (int)Merit.DoNotUse;
         info.PinCount = 1;
-        info.Pins = p2;
+        info.Pins = pRegFilterPins;
 
         // Returns four HGlobal blocks that the caller must release with FreeFilterInfo.
         return info;
