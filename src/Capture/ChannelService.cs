@@ -486,7 +486,7 @@ namespace StreamingAssistant.Capture
             if (!string.IsNullOrEmpty(channel.Host))
             {
                 uriBuilder.Host = channel.Host;
-                uriBuilder.Path = string.Format("/axis-cgi/jpg/image.cgi");
+                uriBuilder.Path = "/axis-cgi/jpg/image.cgi";
                 uriBuilder.Query = string.Format("clock=0&date=0&overlayimage=0&text=0&camera={0}",
                     channel.VideoPortName);
 

@@ -72,9 +72,9 @@ namespace StreamingAssistant.Network
             {
                 // The result is true when no status is left after suppression, so false means
                 // rejection.
-                bool chainErrors = CheckX509ChainErrors(chain, allowUntrustedCertificates);
+                bool chainAccepted = CheckX509ChainErrors(chain, allowUntrustedCertificates);
 
-                if (!chainErrors)
+                if (!chainAccepted)
                 {
                     Log.Error("Certificate chain errors");
                     LogX509Chain(chain);
@@ -91,10 +91,8 @@ namespace StreamingAssistant.Network
         {
             // Stops at the first element with a status that was not suppressed. An empty chain
             // yields true.
-            var enumerator = chain.ChainElements.GetEnumerator();
-            while (enumerator.MoveNext())
+            foreach (X509ChainElement current in chain.ChainElements)
             {
-                X509ChainElement current = enumerator.Current;
                 X509ChainStatus[] elementStatus = ElementStatus(current, chain);
 
                 for (int i = 0; i < elementStatus.Length; i++)
@@ -135,10 +133,8 @@ namespace StreamingAssistant.Network
             Log.Info("Number of chain elements: {0}", chain.ChainElements.Count);
             Log.Info("Chain elements synchronized? {0}", chain.ChainElements.IsSynchronized);
 
-            var enumerator = chain.ChainElements.GetEnumerator();
-            while (enumerator.MoveNext())
+            foreach (X509ChainElement current in chain.ChainElements)
             {
-                X509ChainElement current = enumerator.Current;
                 X509ChainStatus[] elementStatus = ElementStatus(current, chain);
                 Log.Info("Element issuer name: {0}", current.Certificate.Issuer);
                 Log.Info("Element certificate valid until: {0}", current.Certificate.NotAfter);
